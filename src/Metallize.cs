@@ -93,14 +93,14 @@ namespace MetallizeEffect
         {
         }
 
-        private int Amount1 = 0;
-        private int Amount2 = 2; 
-        private bool Amount3 = true; 
+        private int StartAngle = 0;
+        private int EffectType = 2; 
+        private bool Grayscale = true; 
         /// <summary>
         /// The property default is option 0, and OnSetRenderInfo overwrites this field before
         /// rendering.
         /// </summary>
-        private byte Amount4 = 1; 
+        private byte ColorMode = 1; 
 
         protected override PropertyCollection OnCreatePropertyCollection()
         {
@@ -136,13 +136,13 @@ namespace MetallizeEffect
         protected override void OnSetRenderInfo(PropertyBasedEffectConfigToken newToken,
             RenderArgs dstArgs, RenderArgs srcArgs)
         {
-            Amount1 = newToken.GetProperty<Int32Property>(PropertyNames.Amount1).Value;
-            Amount2 = newToken.GetProperty<Int32Property>(PropertyNames.Amount2).Value;
-            Amount3 = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount3).Value;
-            // The choice value is the enum member, so its index becomes Amount4: 0 is brightness,
+            StartAngle = newToken.GetProperty<Int32Property>(PropertyNames.Amount1).Value;
+            EffectType = newToken.GetProperty<Int32Property>(PropertyNames.Amount2).Value;
+            Grayscale = newToken.GetProperty<BooleanProperty>(PropertyNames.Amount3).Value;
+            // The choice value is the enum member, so its index becomes ColorMode: 0 is brightness,
             // 1 is RGB. The render branches test these numbers, so reordering Amount4Options
             // changes which mode runs.
-            Amount4 = (byte)(int)newToken.GetProperty<StaticListChoiceProperty>(PropertyNames.Amount4).Value;
+            ColorMode = (byte)(int)newToken.GetProperty<StaticListChoiceProperty>(PropertyNames.Amount4).Value;
 
             base.OnSetRenderInfo(newToken, dstArgs, srcArgs);
         }
@@ -185,15 +185,15 @@ namespace MetallizeEffect
                         double g = 0d; // Значит: double g = 0;
                         // The divisor sets the wave length. The sine argument grows by π/g per
                         // brightness step, so over 0–255 the output makes 255/g half-waves: g =
-                        // 255 gives 1, 85 gives 3, 51 gives 5, 42.5 gives 6. Amount2 is limited to
+                        // 255 gives 1, 85 gives 3, 51 gives 5, 42.5 gives 6. EffectType is limited to
                         // 0–3, so g is never left at 0.
-                        if (Amount2 == 0) { g = 255d; }
-                        if (Amount2 == 1) { g = 85d; }
-                        if (Amount2 == 2) { g = 51d; }
-                        if (Amount2 == 3) { g = 42.5; }
+                        if (EffectType == 0) { g = 255d; }
+                        if (EffectType == 1) { g = 85d; }
+                        if (EffectType == 2) { g = 51d; }
+                        if (EffectType == 3) { g = 42.5; }
 
                         // Черно-белый эффект (только оттенки серого)
-                        if (Amount3 == true)
+                        if (Grayscale == true)
                         {
                             // Вычислить оттенки серого 
                             int m = 299 * pixel.R;
@@ -205,7 +205,7 @@ namespace MetallizeEffect
                             pixel.B = (byte)d;
 
                             // Metal-эффект для черно-белого фона
-                            double p = Math.PI / g * d + (Math.PI * Amount1 / 180d) - Math.PI/2; // вычислить p
+                            double p = Math.PI / g * d + (Math.PI * StartAngle / 180d) - Math.PI/2; // вычислить p
 
                             double e = Math.Sin(p); // Вычислить e - эта цифра указывает на выбранный оттенок метала
                             // 127·e + 127 always lies in 0–254, so the byte cast needs no clamp.
@@ -214,8 +214,8 @@ namespace MetallizeEffect
                             pixel.B = (byte)(127d * e + 127d);
                         }
 
-                        // Цветной эффект (На это должно быть: Amount3 == false)
-                        if (Amount3 == false && Amount4 == 0)
+                        // Цветной эффект (На это должно быть: Grayscale == false)
+                        if (Grayscale == false && ColorMode == 0)
                         {
                         int m = 299 * pixel.R;
                         int n = 587 * pixel.G;
@@ -223,7 +223,7 @@ namespace MetallizeEffect
                         int d = (m + n + q) / 1000;
 
                         // Metal-эффект для цветного фона
-                        double p = Math.PI / g * d + (Math.PI * Amount1 / 180d) - Math.PI/2; // вычислить p
+                        double p = Math.PI / g * d + (Math.PI * StartAngle / 180d) - Math.PI/2; // вычислить p
 
                         double e = Math.Sin(p);
                         // k is the shift from the pixel's luminance to the metallic target
@@ -251,17 +251,17 @@ namespace MetallizeEffect
                         pixel.B = (byte)q;
                         }
                         
-                        // Индивидуальный цветной эффект (На это должно быть: Amount3 == false)
-                        if (Amount3 == false && Amount4 == 1) 
+                        // Индивидуальный цветной эффект (На это должно быть: Grayscale == false)
+                        if (Grayscale == false && ColorMode == 1) 
                         {
                             int m = pixel.R;
                             int n = pixel.G;
                             int q = pixel.B;
 
                             // Вычислить метал-эффект для каждого цвета
-                            double i1 = Math.PI / g * m + (Math.PI * Amount1 / 180d) - Math.PI/2;
-                            double i2 = Math.PI / g * n + (Math.PI * Amount1 / 180d) - Math.PI / 2;
-                            double i3 = Math.PI / g * q + (Math.PI * Amount1 / 180d) - Math.PI / 2;
+                            double i1 = Math.PI / g * m + (Math.PI * StartAngle / 180d) - Math.PI/2;
+                            double i2 = Math.PI / g * n + (Math.PI * StartAngle / 180d) - Math.PI / 2;
+                            double i3 = Math.PI / g * q + (Math.PI * StartAngle / 180d) - Math.PI / 2;
                             
                             double e1 = Math.Sin(i1);
                             double e2 = Math.Sin(i2);
@@ -271,7 +271,7 @@ namespace MetallizeEffect
                             pixel.R = (byte)(127d * e1 + 127d);
                             pixel.G = (byte)(127d * e2 + 127d);
                             pixel.B = (byte)(127d * e3 + 127d);
-                        }// Конец if(Amount3 == false && Amount4 == 1)
+                        }// Конец if(Grayscale == false && ColorMode == 1)
 
                         // Сделать результат доступным для PDN
                         dst[x, y] = pixel;
